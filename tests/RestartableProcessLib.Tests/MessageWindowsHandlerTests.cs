@@ -84,13 +84,14 @@ namespace RestartableProcessLib.Tests
             }
         }
 
-        // Every check that registers for restart stays in this test: the registration lasts for the
-        // whole test process.
+        // Every check that registers for restart stays in this test, after the unregistered case:
+        // the registration lasts for the whole test process.
         [Fact]
         public void ShutdownQueryRegistersForRestartAndCanBeVetoed()
         {
             using (var handler = MessageWindowFactory.GetMessageWindowsHandlerInstance("Shutdown"))
             {
+                Assert.Null(handler.GetRestartSettings());
                 handler.AddAdditionalMessageHandler(new AdditionalHandler(_seenByAdditional, MessageHandlerReturnValue.Sucess));
                 var asked = 0;
                 var veto = false;

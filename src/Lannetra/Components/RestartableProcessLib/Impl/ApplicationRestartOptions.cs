@@ -57,8 +57,14 @@ namespace Lannetra.Components.RestartableProcessLib.Impl
                     ref length,
                     out flags);
 
-                // length counts UTF-16 characters, so the byte size is length times two. If
-                // nothing is registered the length can be zero.
+                // If nothing is registered the first call fails; nothing is read and null is
+                // returned.
+                if (hr < 0)
+                {
+                    return res;
+                }
+
+                // length counts UTF-16 characters, so the byte size is length times two.
                 strPtr = Marshal.AllocHGlobal((int)length * sizeof(char));
                 hr = NativeMethods.GetApplicationRestartSettings(
                     Process.GetCurrentProcess().Handle,

@@ -62,7 +62,7 @@ int FindWindowW(const uint16_t *className, const uint16_t *windowName)
     MonoClass *hwnd_class = forms_class("Hwnd");
     MonoObject *windows = NULL;
     MonoArray *all;
-    int count, size = 0, i;
+    int count, size = 0, start = 0, i;
     (void)className;
     if (!hwnd_class || !windowName)
         return 0;
@@ -73,8 +73,7 @@ int FindWindowW(const uint16_t *className, const uint16_t *windowName)
     MonoObject *values = invoke(mono_object_get_class(windows), "get_Values", 0, windows, NULL);
     count = *(int *)mono_object_unbox(invoke(mono_object_get_class(values), "get_Count", 0, values, NULL));
     all = mono_array_new(mono_domain_get(), mono_get_object_class(), count);
-    void *copy_args[] = { all, &i };
-    i = 0;
+    void *copy_args[] = { all, &start };
     invoke(mono_object_get_class(values), "CopyTo", 2, values, copy_args);
     for (i = 0; i < count; i++) {
         MonoObject *hwnd = mono_array_get(all, MonoObject *, i);

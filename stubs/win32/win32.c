@@ -37,16 +37,21 @@ static MonoObject *invoke(MonoClass *klass, const char *name, int param_count, v
     return exception ? NULL : result;
 }
 
+/* The Hwnd itself when its window is not destroyed yet, else NULL. */
+static MonoObject *alive(MonoClass *hwnd_class, MonoObject *hwnd)
+{
+    MonoBoolean zombie = 0;
+    if (hwnd)
+        mono_field_get_value(hwnd, mono_class_get_field_from_name(hwnd_class, "zombie"), &zombie);
+    return zombie ? NULL : hwnd;
+}
+
 /* The live Hwnd of this process for a handle, or NULL. */
 static MonoObject *live_hwnd(intptr_t handle)
 {
     MonoClass *hwnd_class = forms_class("Hwnd");
     void *args[] = { &handle };
-    MonoObject *hwnd = hwnd_class ? invoke(hwnd_class, "ObjectFromHandle", 1, NULL, args) : NULL;
-    MonoBoolean zombie = 0;
-    if (hwnd)
-        mono_field_get_value(hwnd, mono_class_get_field_from_name(hwnd_class, "zombie"), &zombie);
-    return zombie ? NULL : hwnd;
+    return hwnd_class ? alive(hwnd_class, invoke(hwnd_class, "ObjectFromHandle", 1, NULL, args)) : NULL;
 }
 
 int SendMessage(int hWnd, int msg, int wParam, intptr_t lParam)
@@ -80,7 +85,7 @@ int FindWindowW(const uint16_t *className, const uint16_t *windowName)
         intptr_t handle = *(intptr_t *)mono_object_unbox(invoke(hwnd_class, "get_Handle", 0, hwnd, NULL));
         MonoString *text = NULL;
         void *text_args[] = { &handle, &text };
-        MonoObject *found = live_hwnd(handle) ? invoke(forms_class("XplatUI"), "GetText", 2, NULL, text_args) : NULL;
+        MonoObject *found = alive(hwnd_class, hwnd) ? invoke(forms_class("XplatUI"), "GetText", 2, NULL, text_args) : NULL;
         if (found && *(MonoBoolean *)mono_object_unbox(found) && text && mono_string_length(text) == size
             && memcmp(mono_string_chars(text), windowName, size * sizeof(uint16_t)) == 0)
             return (int)handle;

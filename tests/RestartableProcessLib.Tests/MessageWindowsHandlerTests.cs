@@ -141,6 +141,10 @@ namespace RestartableProcessLib.Tests
                 Assert.Equal(1, exits);
                 Assert.Contains(MessageHelper.WM_ENDSESSION, _seenByAdditional);
 
+                // A false flag: another program vetoed the shutdown and the session goes on.
+                _helper.SendWindowsMessage(handler.WindowHandelId, MessageHelper.WM_ENDSESSION, 0, 0);
+                Assert.Equal(1, exits);
+
                 veto = true;
                 _seenByAdditional.Clear();
                 _helper.SendWindowsMessage(handler.WindowHandelId, MessageHelper.WM_ENDSESSION, 1, 0);

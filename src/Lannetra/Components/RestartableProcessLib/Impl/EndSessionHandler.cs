@@ -37,7 +37,9 @@ namespace Lannetra.Components.RestartableProcessLib.impl
         /// </returns>
         public MessageHandlerReturnValue HandleMessage(ref Message message)
         {
-            if (message.Msg == MessageHelper.WM_ENDSESSION)
+            // A false WParam means the shutdown was vetoed and the session goes on, so there is
+            // no exit.
+            if (message.Msg == MessageHelper.WM_ENDSESSION && message.WParam != System.IntPtr.Zero)
             {
                 Logger.TraceEx("Received message WM_ENDSESSION");
                 // Only EndSessionHandler raises ExitRequest here, and ExitCode is always

@@ -72,6 +72,12 @@ namespace Lannetra.Components.RestartableProcessLib.Impl
                     ref length,
                     out flags);
 
+                // A failed second call leaves the buffer unwritten, so it is not read.
+                if (hr < 0)
+                {
+                    return res;
+                }
+
                 // This reads up to the first null terminator, so the string does not depend on
                 // length.
                 var cmdLine = Marshal.PtrToStringUni(strPtr);

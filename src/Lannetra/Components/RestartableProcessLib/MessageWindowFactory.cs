@@ -28,16 +28,15 @@ namespace Lannetra.Components.RestartableProcessLib
                 caption = MessageHelper.DefaultFormTitle;
             }
 
-            // This check runs outside the lock and is not synchronized with Add or Remove on
-            // another thread; the check inside the lock is the one that keeps a caption from
-            // getting two handlers.
-            if (_instances.ContainsKey(caption))
+            // Every read takes the same lock as Add and Remove, so no thread reads the dictionary
+            // while another one changes it, and a caption never gets two handlers.
+            lock (_syncRoot)
             {
-                return _instances[caption];
-            }
-            else
-            {
-                lock (_syncRoot)
+                if (_instances.ContainsKey(caption))
+                {
+                    return _instances[caption];
+                }
+                else
                 {
                     if (!_instances.ContainsKey(caption))
                     {

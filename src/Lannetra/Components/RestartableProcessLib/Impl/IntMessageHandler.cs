@@ -41,9 +41,9 @@ namespace Lannetra.Components.RestartableProcessLib.impl
             if (message.Msg == MessageHelper.WM_USER)
             {
                 Logger.TraceEx("Received message WM_USER");
-                // WParam is cast to int, so on a 64-bit process only the low 32 bits reach
-                // subscribers; lParam is ignored.
-                return _exitController.UserMessage((int)message.WParam);
+                // WParam is read as a long and cast to int, so on a 64-bit process only the low
+                // 32 bits reach subscribers; lParam is ignored.
+                return _exitController.UserMessage((int)message.WParam.ToInt64());
             }
 
             return MessageHandlerReturnValue.Sucess;

@@ -16,13 +16,13 @@ namespace Lannetra.Components.RestartableProcessLib.Impl
         /// <summary>
         /// The register application for restart.
         /// </summary>
-        /// <param name="_restartParameter">
-        /// The _restart parameter.
+        /// <param name="restartParameter">
+        /// The restart parameter.
         /// </param>
         /// <param name="restartOnCrash">
         /// The restart On Crash.
         /// </param>
-        internal static void RegisterApplicationForRestart(string _restartParameter, bool restartOnCrash)
+        internal static void RegisterApplicationForRestart(string restartParameter, bool restartOnCrash)
         {
             // By default there is no restart after a crash, a hang or a reboot, so only restarts
             // for an update remain. Setting restartOnCrash clears every restriction.
@@ -33,7 +33,7 @@ namespace Lannetra.Components.RestartableProcessLib.Impl
             }
 
             // The return code is not checked; a failed registration is silent.
-            uint res = NativeMethods.RegisterApplicationRestart(_restartParameter, restartFlags);
+            NativeMethods.RegisterApplicationRestart(restartParameter, restartFlags);
         }
 
         /// <summary>

@@ -40,13 +40,9 @@ namespace Lannetra.Components.RestartableProcessLib.impl
             if (message.Msg == MessageHelper.WM_COPYDATA)
             {
                 Logger.TraceEx("Received message WM_COPYDATA");
-                // This instance is only used to get the type; the value is replaced on the next
-                // line.
-                MessageHelper.COPYDATASTRUCT cds = new MessageHelper.COPYDATASTRUCT();
-                var t = cds.GetType();
                 // GetLParam copies the COPYDATASTRUCT out of the sender's memory, and lpData is
                 // read as an ANSI null-terminated string; cbData is ignored.
-                cds = (MessageHelper.COPYDATASTRUCT)message.GetLParam(t);
+                var cds = (MessageHelper.COPYDATASTRUCT)message.GetLParam(typeof(MessageHelper.COPYDATASTRUCT));
                 return _exitController.UserMessage(cds.lpData);
             }
 

@@ -52,7 +52,7 @@ namespace Lannetra.Components.RestartableProcessLib
                 {
                     // A zero result answers a shutdown query with a veto, so a cancel from any
                     // handler turns into a refusal to end the session.
-                    message.Result = (System.IntPtr)0;
+                    message.Result = System.IntPtr.Zero;
                     Logger.TraceEx($"WndMessage canceled: {message.Msg} result: {message.Result}");
                     return;
                 }
@@ -65,7 +65,7 @@ namespace Lannetra.Components.RestartableProcessLib
                 var res = messageHandler.HandleMessage(ref message);
                 if (res == MessageHandlerReturnValue.CancelRequested)
                 {
-                    message.Result = (System.IntPtr)0;
+                    message.Result = System.IntPtr.Zero;
                     Logger.TraceEx($"WndMessage canceled: {message.Msg} result: {message.Result}");
                     return;
                 }

@@ -28,9 +28,9 @@ namespace Lannetra.Components.RestartableProcessLib
         public int WindowHandelId { get; private set; }
 
         /// <summary>
-        /// Gets the restart cmd parameted.
+        /// Gets the restart cmd parameter.
         /// </summary>
-        public string RestartCmdParameted { get; private set; }
+        public string RestartCmdParameter { get; private set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether restart on application crash.
@@ -42,7 +42,7 @@ namespace Lannetra.Components.RestartableProcessLib
         /// </summary>
         internal MessageWindowsHandler()
         {
-            this.RestartCmdParameted = "/restart";
+            this.RestartCmdParameter = "/restart";
             // The form is never shown; only its handle is used, as the target that other processes
             // find and send messages to.
             _view = new Form();
@@ -65,14 +65,14 @@ namespace Lannetra.Components.RestartableProcessLib
         /// <param name="windowCaption">
         /// The window caption.
         /// </param>
-        /// <param name="restartCmdParameted">
-        /// The restart cmd parameted.
+        /// <param name="restartCmdParameter">
+        /// The restart cmd parameter.
         /// </param>
-        internal MessageWindowsHandler(string windowCaption, string restartCmdParameted)
+        internal MessageWindowsHandler(string windowCaption, string restartCmdParameter)
         {
             // A null value is passed on as is; QueryEndSessionHandler then falls back to
             // "/restart".
-            this.RestartCmdParameted = restartCmdParameted;
+            this.RestartCmdParameter = restartCmdParameter;
             _view = new Form();
             _view.Text = windowCaption;
             _messageWindow = new MessageWindow(GetWindowsMessageHandlers());
@@ -143,8 +143,8 @@ namespace Lannetra.Components.RestartableProcessLib
         internal IEnumerable<IWindowsMessageHandler> GetWindowsMessageHandlers()
         {
             // The iterator is lazy, so new handler objects are created each time MessageWindow
-            // goes through the list, and each one reads RestartCmdParameted as it stands then.
-            yield return new QueryEndSessionHandler(this.RestartCmdParameted, this);
+            // goes through the list, and each one reads RestartCmdParameter as it stands then.
+            yield return new QueryEndSessionHandler(this.RestartCmdParameter, this);
             yield return new EndSessionHandler(this);
             yield return new IntMessageHandler(this);
             yield return new StringMessageHandler(this);

@@ -38,12 +38,9 @@ namespace Lannetra.Components.RestartableProcessLib
                 }
                 else
                 {
-                    if (!_instances.ContainsKey(caption))
-                    {
-                        // Each caption gets one handler with its own hidden window; the restart
-                        // argument is always "/restart" here.
-                        _instances.Add(caption, new MessageWindowsHandler(caption, "/restart"));
-                    }
+                    // Each caption gets one handler with its own hidden window; the restart
+                    // argument is always "/restart" here.
+                    _instances.Add(caption, new MessageWindowsHandler(caption, "/restart"));
 
                     return _instances[caption];
                 }

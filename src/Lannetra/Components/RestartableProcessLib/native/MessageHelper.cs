@@ -72,8 +72,7 @@ namespace Lannetra.Components.RestartableProcessLib.native
             {
                 // The length comes from the ANSI code-page bytes because the struct marshals
                 // lpData as LPStr. The extra 1 covers the terminating null: "abc" gives cbData 4.
-                byte[] sarr = Encoding.Default.GetBytes(msg);
-                int len = sarr.Length;
+                int len = Encoding.Default.GetBytes(msg).Length;
                 COPYDATASTRUCT cds;
                 // The receiving StringMessageHandler does not check dwData.
                 cds.dwData = (IntPtr)100;
